@@ -129,12 +129,12 @@ public class WalkBehaviour : MonoBehaviour
         controlPoints.Add(controlPoints[controlPoints.Count - 1]);
 
         // Point count grows with length, e.g. 3.2 units at resolution 10 gives 32 segments; a
-        // zero-length path gives res 0 and divides by zero.
+        // zero-length path gives res 0 and a single point.
         int res = Mathf.RoundToInt(pathLength * this.splineResolution);
 
         for (int i = 0; i <= res; i++)
         {
-            Vector3 v = Spline.Interpolate(controlPoints, i/(float)res, this.splineType);
+            Vector3 v = Spline.Interpolate(controlPoints, i/Mathf.Max(res,1f), this.splineType);
             this.smoothedPath.Add(v);
         }
 

@@ -1,0 +1,6 @@
+public enum GemType
+{
+    Ruby,
+    Emerald,
+    Sapphire
+}

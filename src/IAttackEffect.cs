@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[SceneInjectable]
+public interface IAttackEffect
+{
+    void Show(Vector3 targetPos);
+
+    void Hide();
+}

@@ -1,0 +1,5 @@
+[SceneInjectable]
+public interface IFeedback
+{
+    void ShowMessage(string message);
+}

@@ -1,0 +1,4 @@
+public interface IGemValueCalculator
+{
+    int GetValue(string id, GemType gemType);
+}
