@@ -154,6 +154,6 @@ public static class Rooms
     public static void SecondRoom()
     {
         Floor();
-        Thing("Door", new Vector3(0, 1.5f, 9), new Vector3(2, 3, 0.2f)).AddComponent<RoomDoor>().sceneName = "Room1";
+        Thing("Door", new Vector3(-6, 1.5f, 9), new Vector3(2, 3, 0.2f)).AddComponent<RoomDoor>().sceneName = "Room1";
     }
 }

@@ -160,10 +160,10 @@ namespace UnityEngine
             Engine.objects.FirstOrDefault(o => o.name == name && !o.hidden && o.activeInHierarchy);
 
         /// <summary>Calls the named method on every script of the object.</summary>
-        public void SendMessage(string methodName)
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (Component c in components.ToList())
-                Engine.Call(c, methodName);
+                Engine.Call(c, methodName, value);
         }
     }
 
@@ -183,7 +183,7 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => gameObject.Tree().OfType<T>().ToArray();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
