@@ -26,12 +26,15 @@ foreach (string target in args)
 
     Console.WriteLine($"> looking at {target}");
     Vector3 point = thing == null ? new Vector3(xyz[0], xyz[1], xyz[2]) : Vector3.zero;
-    for (int frame = 0; frame < 300; frame++)
+    bool follow = thing != null;
+    // A picked or removed target ends the gaze.
+    for (int frame = 0; frame < 300 && (!follow || thing != null); frame++)
     {
         if (thing != null)
             point = thing.transform.position + (thing.GetComponent<BoxCollider>()?.center ?? Vector3.zero);
         Rooms.Camera.transform.LookAt(point);
         Host.Step();
     }
+    Console.WriteLine($"  player at {Rooms.Player.transform.position}");
 }
 Host.Run(10f);
