@@ -20,13 +20,14 @@ public class WalkTests : SceneTest
     {
         var target = new Vector3(0, 0, 4);
         Gaze(target, 0.5f);
-        Assert.True(Rooms.Player.GetComponent<LineRenderer>().positionCount > 10);
+        Assert.True(Rooms.Player.GetComponent<LineRenderer>().positionCount > 30);
         Assert.Equal(Vector3.zero, Rooms.Player.transform.position);
 
         Gaze(target, 2.5f);
         Assert.True(Vector3.Distance(target, Rooms.Player.transform.position) < 0.01f);
         Assert.Contains("Player plays step", Log);
-        Assert.DoesNotContain("Exception", Log);
+        LineRenderer preview = Rooms.Player.GetComponent<LineRenderer>();
+        Assert.Equal(target, preview.GetPosition(preview.positionCount - 1));
 
         Gaze(new Vector3(3, 1.5f, 4), 0.5f);
         Assert.False(walk.Focusable.IsFocused);
