@@ -31,7 +31,7 @@ foreach (string target in args)
     for (int frame = 0; frame < 300 && (!follow || thing != null); frame++)
     {
         if (thing != null)
-            point = thing.transform.position + (thing.GetComponent<BoxCollider>()?.center ?? Vector3.zero);
+            point = Rooms.Center(thing);
         Rooms.Camera.transform.LookAt(point);
         Host.Step();
     }

@@ -51,6 +51,12 @@ public static class Rooms
         return go;
     }
 
+    /// <summary>
+    /// Where the headset looks to gaze at a thing: the middle of its collider.
+    /// </summary>
+    public static Vector3 Center(GameObject thing) =>
+        thing.transform.position + (thing.GetComponent<BoxCollider>()?.center ?? Vector3.zero);
+
     public static void Floor()
     {
         GameObject floor = Make("Floor");

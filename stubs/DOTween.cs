@@ -113,7 +113,8 @@ namespace DG.Tweening
         {
             foreach (Tweener tween in tweens.ToList())
             {
-                if (!tween.killed && !(tween.target is UnityEngine.Object o && o == null))
+                bool targetGone = tween.target is UnityEngine.Object o && o == null;
+                if (!tween.killed && !targetGone)
                 {
                     try
                     {
@@ -125,7 +126,7 @@ namespace DG.Tweening
                         Debug.LogException(e);
                     }
                 }
-                if (tween.killed || tween.target is UnityEngine.Object d && d == null)
+                if (tween.killed || targetGone)
                     tweens.Remove(tween);
             }
         }

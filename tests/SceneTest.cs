@@ -74,11 +74,7 @@ public abstract class SceneTest : IDisposable
         }
     }
 
-    protected static void Gaze(string name, float seconds)
-    {
-        GameObject target = GameObject.Find(name);
-        Gaze(target.transform.position + target.GetComponent<BoxCollider>().center, seconds);
-    }
+    protected static void Gaze(string name, float seconds) => Gaze(Rooms.Center(GameObject.Find(name)), seconds);
 
     protected static GazeFocusable Focusable(string name) => GameObject.Find(name).GetComponent<GazeFocusable>();
 }
