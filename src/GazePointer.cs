@@ -90,6 +90,10 @@ public class GazePointer : MonoBehaviour {
 
     if (focused.Instant && inTriggerRange) {
       focused.ExecuteAction();
+      // Ends focus here as Update does after an action, so the next Update doesn't fire it again.
+      if (!focused.HoldAction) {
+        CancelFocus();
+      }
     } else {
       actionTrigger = 0;
       triggerFillAmount = 1;

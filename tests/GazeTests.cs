@@ -37,8 +37,10 @@ public class GazeTests : SceneTest
     [Fact]
     public void InstantFocusableFiresOnFocusAndHeldOneRetriggers()
     {
-        Target(new Vector3(0, 1.6f, 3), 0f);
+        Target(new Vector3(3, 1.6f, 0), 0f);
         Gaze("Target", 1f / 60);
+        Assert.Equal(1, actions);
+        Gaze("Target", 0.5f);
         Assert.Equal(1, actions);
 
         actions = 0;

@@ -63,6 +63,7 @@ public class ItemTests : SceneTest
         Assert.Null(GameObject.Find("Gem"));
         Assert.Null(GameObject.Find("Skeleton"));
         Assert.Equal(2.5f, GameObject.Find("LootRoot").transform.localPosition.y);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(120, 0, 0), GameObject.Find("Lid").transform.localRotation) < 0.1f);
         Assert.False(Focusable("Chest").CanFocus || Focusable("Lever").CanFocus || Focusable("Altar").CanFocus);
         Assert.Equal(1, Count(Log, "Lever animator: Play"));
         Assert.Equal(1, Count(Log, "Altar timeline played"));
