@@ -24,8 +24,9 @@ public class AttackBeam : MonoBehaviour, IAttackEffect
 
     public void Show(Vector3 targetPos)
     {
-        this.SetVisible(true);
         this.targetPos = targetPos;
+        if(!this.visible)
+            this.SetVisible(true);
     }
 
     public void Hide()
