@@ -106,6 +106,8 @@ public class GazePointer : MonoBehaviour {
 
   public void CancelFocus() {
     focused = null;
+    // Resets the range state, so a target focused next in the same frame is measured afresh.
+    UpdateTriggerRange();
     actionTrigger = 0;
     triggerFillAmount = 0;
     SetVisible(false);

@@ -68,6 +68,11 @@ public class GazeTests : SceneTest
         Gaze("Target", 3f);
         Assert.Equal(1, Count(Log, "FeedbackLabel text: Get Closer"));
         Assert.Equal(0, actions);
+
+        GameObject next = Rooms.Thing("Next", new Vector3(1, 1.6f, 8), Vector3.one);
+        Gaze("Next", 1.5f);
+        Assert.Equal(next.transform.position, indicator.transform.position);
+        Assert.Equal(2, Count(Log, "FeedbackLabel text: Get Closer"));
     }
 
     [Fact]
