@@ -47,7 +47,7 @@ public class Chest : MonoBehaviour
 
     if (actionChecker.Check(identifiedItem.ID))
     {
-      // Already-actioned chests start open with the loot raised and do not subscribe to OnAction, so they
+      // Already-actioned chests start open, loot raised, and do not subscribe to OnAction, so they
       // never reopen.
       lootRoot.localPosition = Vector3.up * LOOT_HEIGHT;
       lidRoot.localRotation = Quaternion.Euler(Vector3.right * OPEN_ROT);
