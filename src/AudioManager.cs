@@ -22,8 +22,8 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     private void AdVisibilityChanged(bool visible)
     {
-        var m = visible ? adSnapshot : normalSnapshot;
+        var snapshot = visible ? adSnapshot : normalSnapshot;
 
-        m.TransitionTo(2f);
+        snapshot.TransitionTo(2f);
     }
 }

@@ -147,7 +147,7 @@ public class GazePointer : MonoBehaviour {
 
     // Out of range, progress drains instead of filling.
     var multiplier = inTriggerRange ? 1 : -1;
-    var triggerTime = focused != null ? (focused.TriggerTime) : 1;
+    var triggerTime = focused != null ? focused.TriggerTime : 1;
 
     // At fill amount 1 and a trigger time of 2 s, progress rises 0.5 per second.
     actionTrigger += TriggerFillAmount * multiplier * Time.deltaTime / triggerTime;

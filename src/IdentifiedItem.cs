@@ -45,7 +45,7 @@ public class IdentifiedItem : MonoBehaviour
     {
         if(this.Data == null)
         {
-            Debug.LogWarningFormat(base.gameObject, "Identified Item \"{0}\" is not on the Collection!", this.name);
+            Debug.LogWarningFormat(gameObject, "Identified Item \"{0}\" is not on the Collection!", this.name);
             return;
         }
         
