@@ -99,11 +99,11 @@ public class DependencyInjector : MonoBehaviour
     /// <summary>
     /// Generic shorthand for the LinkInstance(Type, object) method
     /// </summary>
-    /// <typeparam name="Type"></typeparam>
+    /// <typeparam name="T"></typeparam>
     /// <param name="instance"></param>
-    private void LinkInstance<Type>(object instance)
+    private void LinkInstance<T>(object instance)
     {
-        this.LinkInstance(typeof(Type), instance);
+        this.LinkInstance(typeof(T), instance);
     }
 
     /// <summary>

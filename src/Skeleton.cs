@@ -104,10 +104,9 @@ public class Skeleton : MonoBehaviour
       return;
     }
 
-    // True while still farther than radius plus stopping distance from the goal, so this marks not
-    // yet arrived.
-    bool reached = agent.remainingDistance > agent.radius + agent.stoppingDistance;
-    float normSpeed = reached ? targetSpeed : 0f;
+    // True while still farther than radius plus stopping distance from the goal.
+    bool approaching = agent.remainingDistance > agent.radius + agent.stoppingDistance;
+    float normSpeed = approaching ? targetSpeed : 0f;
     // No movement at all while the hit animation plays.
     normSpeed *= playingHit ? 0 : 1;
     // Being gazed at halves speed, e.g. 0.5 becomes 0.25.
