@@ -101,11 +101,8 @@ public class CameraGazeController : MonoBehaviour
         Debug.Log("Mag Heading: " + Input.compass.magneticHeading);
         Debug.Log("Raw Vector: " + Input.compass.rawVector);
 
-        var rot = Vector3.zero;
-        var acc = Vector3.zero;
-
-        acc = new Vector3(Input.acceleration.x, Input.acceleration.y, -Input.acceleration.z);
-        rot = Quaternion.Euler(0f, -Input.compass.trueHeading - initHeading, 0f) * Vector3.forward;
+        var acc = new Vector3(Input.acceleration.x, Input.acceleration.y, -Input.acceleration.z);
+        var rot = Quaternion.Euler(0f, -Input.compass.trueHeading - initHeading, 0f) * Vector3.forward;
 
         rot.Normalize();
         acc.Normalize();

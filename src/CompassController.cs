@@ -28,7 +28,6 @@ public class CompassController : MonoBehaviour
         // Delays start so compass readings are valid before the reference heading is taken.
         yield return new WaitForSeconds(1f);
 
-		bool gyro = SystemInfo.supportsGyroscope;
         Debug.Log("Compass Controller Enabled.");
         Input.compass.enabled = true;
         Input.compensateSensors = true;
@@ -48,11 +47,8 @@ public class CompassController : MonoBehaviour
         if(!initialized)
                     return;
 
-        var rot = Vector3.zero;
-        var acc = Vector3.zero;
-
-        acc = new Vector3(Input.acceleration.x, Input.acceleration.y, -Input.acceleration.z);
-        rot = Quaternion.Euler(0f, -Input.compass.trueHeading - initHeading, 0f) * Vector3.forward;
+        var acc = new Vector3(Input.acceleration.x, Input.acceleration.y, -Input.acceleration.z);
+        var rot = Quaternion.Euler(0f, -Input.compass.trueHeading - initHeading, 0f) * Vector3.forward;
 
         rot.Normalize();
         acc.Normalize();
