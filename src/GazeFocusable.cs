@@ -19,9 +19,6 @@ public class GazeFocusable : MonoBehaviour
     /// </summary>
     public event FocusableHitHandler OnFocusEnter = delegate {};
     public event FocusableHitHandler OnFocusStay = delegate {};
-    /// <summary>
-    /// FocusableHandler is declared below; C# allows the use before the declaration.
-    /// </summary>
     public event FocusableHandler OnFocusExit = delegate {};
     
     public delegate void FocusableHandler(GazeFocusable sender);
